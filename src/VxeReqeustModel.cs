@@ -1,5 +1,5 @@
 using System.Text.Json.Serialization;
-using Evrerel.Model;
+using Evrerel.Models.API;
 
 namespace Evrerel.VxeGrid;
 

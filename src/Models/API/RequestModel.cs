@@ -1,0 +1,9 @@
+namespace Evrerel.Models.API
+{
+    /// <summary>
+    /// Base of the grid's request models.
+    /// </summary>
+    public class RequestModel
+    {
+    }
+}
