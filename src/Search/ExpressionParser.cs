@@ -52,17 +52,19 @@ internal class ExpressionParser
                 ? Expression.MakeMemberAccess(member, info)
                 : throw new ArgumentException($"Unknown field '{rule.field}' for type '{parameters[0].Type.Name}'.", nameof(rule.field));
         }
+        // The data converts only for the ops that compare with one value; "in" holds an array.
+        Expression Data() => Value(rule.data, member.Type);
         return rule.op switch
         {
-            "eq" => Expression.Equal(member, Value(rule.data, member.Type)),
-            "ne" => Expression.NotEqual(member, Value(rule.data, member.Type)),
-            "lt" => Expression.LessThan(member, Value(rule.data, member.Type)),
-            "le" => Expression.LessThanOrEqual(member, Value(rule.data, member.Type)),
-            "gt" => Expression.GreaterThan(member, Value(rule.data, member.Type)),
-            "ge" => Expression.GreaterThanOrEqual(member, Value(rule.data, member.Type)),
-            "cn" => Expression.Call(member, nameof(string.Contains), null, Value(rule.data, member.Type)),
-            "bw" => Expression.Call(member, nameof(string.StartsWith), null, Value(rule.data, member.Type)),
-            "ew" => Expression.Call(member, nameof(string.EndsWith), null, Value(rule.data, member.Type)),
+            "eq" => Expression.Equal(member, Data()),
+            "ne" => Expression.NotEqual(member, Data()),
+            "lt" => Expression.LessThan(member, Data()),
+            "le" => Expression.LessThanOrEqual(member, Data()),
+            "gt" => Expression.GreaterThan(member, Data()),
+            "ge" => Expression.GreaterThanOrEqual(member, Data()),
+            "cn" => Expression.Call(member, nameof(string.Contains), null, Data()),
+            "bw" => Expression.Call(member, nameof(string.StartsWith), null, Data()),
+            "ew" => Expression.Call(member, nameof(string.EndsWith), null, Data()),
             "in" => ((IEnumerable)rule.data).Cast<object?>()
                 .Aggregate((Expression)Expression.Constant(false), (any, item) => Expression.OrElse(any, Expression.Equal(member, Value(item, member.Type)))),
             _ => throw new ArgumentException($"Unknown op '{rule.op}' on field '{rule.field}'.", nameof(rule.op)),
