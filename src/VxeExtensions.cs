@@ -76,13 +76,13 @@ namespace Evrerel.VxeGrid
             // Pages are 1-based: page 3 with 20 rows skips 40. Page 0 gives a negative skip.
             var startRows = (page - 1) * rows;
             var queryModel = queryFunction(model);
-            var tmpls = queryModel.Skip(startRows).Take(rows);
+            var pageQuery = queryModel.Skip(startRows).Take(rows);
             // PageSize 0 means "no paging": the full query is returned without a total.
             if (rows == 0)
             {
                 return new ApiResult(true, new VxeGridResult(queryModel.ToDynamicList()), null, 0);
             }
-            return new ApiResult(true, new VxeGridPagerResult(tmpls.ToDynamicList(), queryModel.Count()), null, 0);
+            return new ApiResult(true, new VxeGridPagerResult(pageQuery.ToDynamicList(), queryModel.Count()), null, 0);
         }
 
         /// <summary>
@@ -95,12 +95,12 @@ namespace Evrerel.VxeGrid
             var page = model.CurrentPage;
             var startRows = (page - 1) * rows;
             var queryModel = queryFunction(model);
-            var tmpls = queryModel.Skip(startRows).Take(rows);
+            var pageQuery = queryModel.Skip(startRows).Take(rows);
             if (rows == 0)
             {
                 return new ApiResult(true, new VxeGridResult(queryModel), null, 0);
             }
-            return new ApiResult(true, new VxeGridPagerResult(tmpls, queryModel.Count()), null, 0);
+            return new ApiResult(true, new VxeGridPagerResult(pageQuery, queryModel.Count()), null, 0);
         }
 
         /// <summary>
@@ -113,12 +113,12 @@ namespace Evrerel.VxeGrid
             var page = model.CurrentPage;
             var startRows = (page - 1) * rows;
             var queryModel = queryFunction(model);
-            var tmpls = queryModel.Skip(startRows).Take(rows);
+            var pageQuery = queryModel.Skip(startRows).Take(rows);
             if (rows == 0)
             {
                 return new ApiResult(true, new VxeGridResult(await queryModel.ToDynamicListAsync()), null, 0);
             }
-            return new ApiResult(true, new VxeGridPagerResult(await tmpls.ToDynamicListAsync(), queryModel.Count()), null, 0);
+            return new ApiResult(true, new VxeGridPagerResult(await pageQuery.ToDynamicListAsync(), queryModel.Count()), null, 0);
         }
 
         /// <summary>
@@ -133,10 +133,10 @@ namespace Evrerel.VxeGrid
                 return new ApiResult(true, new VxeGridResult(await query.ToDynamicListAsync()), null, 0);
             }
             var startRows = (currentPage - 1) * pageSize;
-            var tmpls = query.Skip(startRows).Take(pageSize);
+            var pageQuery = query.Skip(startRows).Take(pageSize);
             // Count runs against the unpaged query, so the total is the full match count, not the
             // page length.
-            return new ApiResult(true, new VxeGridPagerResult(await tmpls.ToDynamicListAsync(), query.Count()), null, 0);
+            return new ApiResult(true, new VxeGridPagerResult(await pageQuery.ToDynamicListAsync(), query.Count()), null, 0);
         }
 
         /// <summary>
@@ -158,8 +158,8 @@ namespace Evrerel.VxeGrid
                 return new ApiResult(true, new VxeGridResult(query), null, 0);
             }
             var startRows = (currentPage - 1) * pageSize;
-            var tmpls = query.Skip(startRows).Take(pageSize);
-            return new ApiResult(true, new VxeGridPagerResult(tmpls, query.Count()), null, 0);
+            var pageQuery = query.Skip(startRows).Take(pageSize);
+            return new ApiResult(true, new VxeGridPagerResult(pageQuery, query.Count()), null, 0);
         }
 
         /// <summary>
@@ -174,8 +174,8 @@ namespace Evrerel.VxeGrid
                 return new ApiResult(true, new VxeGridResult(query), null, 0);
             }
             var startRows = (currentPage - 1) * pageSize;
-            var tmpls = query.Skip(startRows).Take(pageSize);
-            return new ApiResult(true, new VxeGridPagerResult(tmpls, query.Count()), null, 0);
+            var pageQuery = query.Skip(startRows).Take(pageSize);
+            return new ApiResult(true, new VxeGridPagerResult(pageQuery, query.Count()), null, 0);
         }
 
         /// <summary>
@@ -198,8 +198,8 @@ namespace Evrerel.VxeGrid
                 return new VxeGridResult<IQueryable>(query);
             }
             var startRows = (currentPage - 1) * pageSize;
-            var tmpls = query.Skip(startRows).Take(pageSize);
-            return new VxeGridPagerResult<IQueryable>(tmpls, query.Count());
+            var pageQuery = query.Skip(startRows).Take(pageSize);
+            return new VxeGridPagerResult<IQueryable>(pageQuery, query.Count());
         }
 
         /// <summary>
@@ -220,8 +220,8 @@ namespace Evrerel.VxeGrid
                 return new VxeGridResult<IQueryable<T>>(query);
             }
             var startRows = (currentPage - 1) * pageSize;
-            var tmpls = query.Skip(startRows).Take(pageSize);
-            return new VxeGridPagerResult<IQueryable<T>>(tmpls, query.Count());
+            var pageQuery = query.Skip(startRows).Take(pageSize);
+            return new VxeGridPagerResult<IQueryable<T>>(pageQuery, query.Count());
         }
     }
 }
