@@ -17,7 +17,7 @@ namespace Evrerel.VxeGrid
             // Every field passes through CheckMemberPath first, so only real member paths of the
             // element type reach the dynamic expression text.
             var str = $"new {{{string.Join(",", fields.Select(f => CheckMemberPath(source.ElementType, f.Field)))}}}";
-            return source.Select(str) as IQueryable;
+            return source.Select(str);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Evrerel.VxeGrid
         {
             if (fields == null || fields.Count == 0) return source;
             var str = $"new {{{string.Join(",", fields.Select(f => CheckMemberPath(source.ElementType, f.Field)))}}}";
-            return ((IQueryable)source).Select(str).AsQueryable();
+            return source.Select(str);
         }
 
         /// <summary>

@@ -32,7 +32,6 @@ namespace Evrerel.VxeGrid
 
         public VxeGridPagerResult(T data, int total = 0) : base(data)
         {
-            Data = data;
             // A zero total leaves Page null, so an empty result carries no pager object at all.
             if (total > 0)
             {
