@@ -10,8 +10,7 @@ public static class VxeFilterExpression
     /// </summary>
     public static Expression Parse(Type resultType, VxeFilter expression)
     {
-        ParameterExpression[]? parameters = null;
-        var parser = new ExpressionParser(parameters, expression);
+        var parser = new ExpressionParser(null, expression);
         return parser.Parse(resultType);
     }
 
@@ -28,8 +27,8 @@ public static class VxeFilterExpression
     }
 
     /// <summary>
-    /// The cast holds because the lambda is built from exactly T and S; a body of another type
-    /// fails in Expression.Lambda first.
+    /// The cast holds because the lambda is built from exactly T and S; the parser converts the
+    /// body to S.
     /// </summary>
     public static Expression<Func<T, S>> ParseLambda<T, S>(VxeFilter expression)
     {
