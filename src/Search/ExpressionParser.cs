@@ -16,10 +16,10 @@ internal class ExpressionParser
     private readonly ParameterExpression[]? parameters;
     private readonly VxeFilter filter;
 
-    public ExpressionParser(ParameterExpression[]? parameters, VxeFilter expression)
+    public ExpressionParser(ParameterExpression[]? parameters, VxeFilter filter)
     {
         this.parameters = parameters;
-        filter = expression;
+        this.filter = filter;
     }
 
     public Expression Parse(Type resultType)
